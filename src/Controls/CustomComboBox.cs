@@ -1,6 +1,7 @@
 namespace Ellaza.Framework.Common.Controls
 {
     using System;
+    using Windows.Foundation;
     using Windows.UI.Xaml;
     using Windows.UI.Xaml.Controls;
     using Windows.UI.Xaml.Controls.Primitives;
@@ -94,6 +95,16 @@ namespace Ellaza.Framework.Common.Controls
                 typeof(DataTemplate),
                 typeof(CustomComboBox),
                 null);
+        }
+
+        public CustomComboBox()
+        {
+            DefaultStyleKey = typeof(CustomComboBox);
+            m_Popup = new Popup();
+            Tapped += CustomComboBox_Tapped;
+            SelectionChanged += CustomComboBox_SelectionChanged;
+            SizeChanged += CustomComboBox_SizeChanged;
+            Unloaded += CustomComboBox_Unloaded;
         }
 
         #region ==属性==
@@ -356,6 +367,30 @@ namespace Ellaza.Framework.Common.Controls
         #endregion
 
         #region ==方法==
+        /// <summary>
+        /// Opens the popup below the box, moved by PopupHorizontalOffset and PopupVerticalOffset, or
+        /// closes it. While open, a tap anywhere in the window closes it.
+        /// </summary>
+        private void ToggleComboboxState(bool isOpen)
+        {
+            if (isOpen)
+            {
+                Point position = TransformToVisual(Window.Current.Content).TransformPoint(new Point(0, 0));
+                m_Popup.HorizontalOffset = position.X + PopupHorizontalOffset;
+                m_Popup.VerticalOffset = position.Y + ActualHeight + PopupVerticalOffset;
+                m_IsOpening = true;
+                Window.Current.Content.Tapped += Content_Tapped;
+                // The open storyboard starts once the popup has laid out the scroll viewer.
+                m_RootScrollViewer.SizeChanged += RootScrollViewer_SizeChanged;
+                m_Popup.IsOpen = true;
+            }
+            else
+            {
+                Window.Current.Content.Tapped -= Content_Tapped;
+                m_Popup.IsOpen = false;
+            }
+        }
+
         private void MoveItemsToPopup()
         {
             // Needs the template applied and still attached; the flag keeps later SizeChanged
