@@ -7,8 +7,13 @@ using Xunit;
 
 namespace Ellaza.Framework.Common.Tests
 {
+    [CacheHolderType(typeof(TestCacheHolder))]
     public class TestApp : ApplicationBase
     {
+        public override Type MainFrameType
+        {
+            get { return typeof(TestPage); }
+        }
     }
 
     [DataContract]
