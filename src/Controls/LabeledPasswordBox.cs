@@ -16,6 +16,11 @@ namespace Ellaza.Framework.Common.Controls
         private PasswordBox m_PasswordBox;
         private TextBlock m_TxbLabel;
 
+        public LabeledPasswordBox()
+        {
+            this.DefaultStyleKey = typeof(LabeledPasswordBox);
+        }
+
         /// <summary>
         /// Name of the <see cref="HideLabelOnFocus"/> property
         /// </summary>
@@ -77,10 +82,11 @@ namespace Ellaza.Framework.Common.Controls
             // does not depend on an event firing.
             LabeledControlsHelper.SetLabelVisibility(this);
 
-            // Only PasswordChanged is subscribed here; the focus handlers are never attached in
-            // this code. The handler is added again on every template reapply without removing the
-            // old one.
+            // The handlers are added again on every template reapply without removing the old
+            // ones.
             this.m_PasswordBox.PasswordChanged += this.passwordBox_PasswordChanged;
+            this.m_PasswordBox.GotFocus += this.passwordBox_GotFocus;
+            this.m_PasswordBox.LostFocus += this.passwordBox_LostFocus;
         }
 
         /// <summary>

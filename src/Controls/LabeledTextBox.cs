@@ -29,6 +29,14 @@ namespace Ellaza.Framework.Common.Controls
         private bool m_HasFocus;
         private TextBlock m_TxbLabel;
 
+        public LabeledTextBox()
+        {
+            this.DefaultStyleKey = typeof(LabeledTextBox);
+            this.GotFocus += labeledTextBox_GotFocus;
+            this.LostFocus += labeledTextBox_LostFocus;
+            this.TextChanged += labeledTextBox_TextChanged;
+        }
+
         //--------------------------------------------------------------------
         // Properties (public)
         //--------------------------------------------------------------------        

@@ -101,6 +101,9 @@ namespace Windows.UI.Xaml
         public static DependencyProperty OpacityProperty { get; } =
             DependencyProperty.Register("Opacity", typeof(double), typeof(UIElement), new PropertyMetadata(1d));
 
+        public static DependencyProperty IsHitTestVisibleProperty { get; } =
+            DependencyProperty.Register("IsHitTestVisible", typeof(bool), typeof(UIElement), new PropertyMetadata(true));
+
         private static readonly UIElement[] s_NoChildren = new UIElement[0];
 
         internal UIElement VisualParent;
@@ -117,6 +120,12 @@ namespace Windows.UI.Xaml
         {
             get { return (double)GetValue(OpacityProperty); }
             set { SetValue(OpacityProperty, value); }
+        }
+
+        public bool IsHitTestVisible
+        {
+            get { return (bool)GetValue(IsHitTestVisibleProperty); }
+            set { SetValue(IsHitTestVisibleProperty, value); }
         }
 
         public Size RenderSize

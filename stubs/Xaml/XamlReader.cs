@@ -97,6 +97,10 @@ namespace Windows.UI.Xaml.Markup
                     {
                         SetPropertyElement(instance, child);
                     }
+                    else if (instance is IDictionary)
+                    {
+                        Add(instance, child);
+                    }
                     else
                     {
                         ContentPropertyAttribute content = instance.GetType().GetTypeInfo().GetCustomAttribute<ContentPropertyAttribute>(true);

@@ -53,6 +53,11 @@ namespace Ellaza.Framework.Common.Controls.CtrSkins
         #endregion
         #endregion
 
+        public SkinManager()
+        {
+            Loaded += SkinManagerControl_Loaded;
+        }
+
         #region ==事件==
         #region  -- CurrentSkinKeyChanged 事件：当Skin Key变化后激发该事件 --
         public event EventHandler CurrentSkinKeyChanged;
