@@ -14,6 +14,11 @@ namespace Ellaza.Framework.Common.Tests
         {
             get { return typeof(TestPage); }
         }
+
+        public override string SkinDataLocation
+        {
+            get { return "Skins.xml"; }
+        }
     }
 
     [DataContract]
