@@ -61,11 +61,6 @@ namespace Windows.Storage
             m_Path = path;
         }
 
-        public string Path
-        {
-            get { return m_Path; }
-        }
-
         /// <summary>
         /// A backslash in the name is a folder separator; the missing folders are created.
         /// </summary>
@@ -73,10 +68,6 @@ namespace Windows.Storage
         {
             string path = FullPath(desiredName);
             Directory.CreateDirectory(global::System.IO.Path.GetDirectoryName(path));
-            if (options == CreationCollisionOption.FailIfExists && File.Exists(path))
-            {
-                throw new IOException("The file already exists: " + desiredName);
-            }
             if (options == CreationCollisionOption.ReplaceExisting || !File.Exists(path))
             {
                 File.WriteAllBytes(path, new byte[0]);
@@ -109,11 +100,6 @@ namespace Windows.Storage
             m_Path = path;
         }
 
-        public string Path
-        {
-            get { return m_Path; }
-        }
-
         public Task<IInputStream> OpenSequentialReadAsync()
         {
             return Task.FromResult<IInputStream>(new FileRandomAccessStream(File.OpenRead(m_Path)));
@@ -121,8 +107,8 @@ namespace Windows.Storage
 
         public Task<IRandomAccessStream> OpenAsync(FileAccessMode accessMode)
         {
-            FileStream stream = accessMode == FileAccessMode.Read ? File.OpenRead(m_Path) : File.Open(m_Path, FileMode.Open, FileAccess.ReadWrite);
-            return Task.FromResult<IRandomAccessStream>(new FileRandomAccessStream(stream));
+            FileAccess access = accessMode == FileAccessMode.Read ? FileAccess.Read : FileAccess.ReadWrite;
+            return Task.FromResult<IRandomAccessStream>(new FileRandomAccessStream(File.Open(m_Path, FileMode.Open, access)));
         }
     }
 }

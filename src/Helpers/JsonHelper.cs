@@ -12,7 +12,7 @@ namespace Ellaza.Framework.Common.Helpers
         {
             try
             {
-                return JsonConvert.DeserializeObject<T>(content, converters ?? new JsonConverter[0]);
+                return JsonConvert.DeserializeObject<T>(content, converters);
             }
             catch (Exception)
             {

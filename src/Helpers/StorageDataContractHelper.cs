@@ -23,7 +23,7 @@ namespace Ellaza.Framework.Common.Helpers
 
                 using (var inputStream = await file.OpenSequentialReadAsync())
                 {
-                    var serializer = new DataContractSerializer(typeof(T), knownTypes ?? new Type[0]);
+                    var serializer = new DataContractSerializer(typeof(T), knownTypes);
                     return (T)serializer.ReadObject(inputStream.AsStreamForRead());
                 }
             }
@@ -47,7 +47,7 @@ namespace Ellaza.Framework.Common.Helpers
                 using (var outputStream = await file.OpenAsync(FileAccessMode.ReadWrite))
                 using (var stream = outputStream.AsStreamForWrite())
                 {
-                    var serializer = new DataContractSerializer(typeof(T), knownTypes ?? new Type[0]);
+                    var serializer = new DataContractSerializer(typeof(T), knownTypes);
                     serializer.WriteObject(stream, obj);
                     await stream.FlushAsync();
                 }

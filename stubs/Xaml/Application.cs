@@ -146,7 +146,7 @@ namespace Windows.UI.Xaml
             Bounds = new Rect(0, 0, width, height);
             if (SizeChanged != null)
             {
-                SizeChanged(this, new WindowSizeChangedEventArgs(new Size(width, height)));
+                SizeChanged(this, new WindowSizeChangedEventArgs());
             }
             FrameworkElement content = m_Content as FrameworkElement;
             if (content != null)
@@ -198,12 +198,6 @@ namespace Windows.UI.Core
 
     public sealed class WindowSizeChangedEventArgs
     {
-        internal WindowSizeChangedEventArgs(Size size)
-        {
-            Size = size;
-        }
-
-        public Size Size { get; private set; }
     }
 }
 

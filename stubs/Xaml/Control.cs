@@ -393,7 +393,7 @@ namespace Windows.UI.Xaml.Controls
             base.OnHostPropertyChanged(dp, oldValue, newValue);
             if (dp == TextProperty && TextChanged != null)
             {
-                TextChanged(this, new TextChangedEventArgs { OriginalSource = this });
+                TextChanged(this, new TextChangedEventArgs());
             }
         }
     }
@@ -416,7 +416,7 @@ namespace Windows.UI.Xaml.Controls
             base.OnHostPropertyChanged(dp, oldValue, newValue);
             if (dp == PasswordProperty && PasswordChanged != null)
             {
-                PasswordChanged(this, new RoutedEventArgs { OriginalSource = this });
+                PasswordChanged(this, new RoutedEventArgs());
             }
         }
     }
@@ -481,7 +481,7 @@ namespace Windows.UI.Xaml.Controls.Primitives
         {
             if (Click != null)
             {
-                Click(this, new RoutedEventArgs { OriginalSource = this });
+                Click(this, new RoutedEventArgs());
             }
         }
     }

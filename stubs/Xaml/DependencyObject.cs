@@ -152,13 +152,6 @@ namespace Windows.UI.Xaml
             RaiseChanged(dp, oldValue, value);
         }
 
-        public void ClearValue(DependencyProperty dp)
-        {
-            object oldValue = GetValue(dp);
-            m_Values.Remove(dp);
-            RaiseChanged(dp, oldValue, GetValue(dp));
-        }
-
         public long RegisterPropertyChangedCallback(DependencyProperty dp, DependencyPropertyChangedCallback callback)
         {
             m_Callbacks.Add(new KeyValuePair<DependencyProperty, DependencyPropertyChangedCallback>(dp, callback));

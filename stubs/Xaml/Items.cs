@@ -184,15 +184,6 @@ namespace Windows.UI.Xaml.Controls
 
     public sealed class SelectionChangedEventArgs : RoutedEventArgs
     {
-        internal SelectionChangedEventArgs(IList<object> removedItems, IList<object> addedItems)
-        {
-            RemovedItems = removedItems;
-            AddedItems = addedItems;
-        }
-
-        public IList<object> AddedItems { get; private set; }
-
-        public IList<object> RemovedItems { get; private set; }
     }
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
@@ -215,9 +206,7 @@ namespace Windows.UI.Xaml.Controls
             base.OnHostPropertyChanged(dp, oldValue, newValue);
             if (dp == SelectedItemProperty && SelectionChanged != null)
             {
-                SelectionChanged(this, new SelectionChangedEventArgs(
-                    new[] { oldValue }.Where(item => item != null).ToList(),
-                    new[] { newValue }.Where(item => item != null).ToList()));
+                SelectionChanged(this, new SelectionChangedEventArgs());
             }
         }
     }

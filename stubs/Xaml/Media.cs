@@ -137,6 +137,9 @@ namespace Windows.UI.Xaml.Media.Animation
     {
     }
 
+    /// <summary>
+    /// Carried, not timed.
+    /// </summary>
     public struct KeyTime
     {
         public TimeSpan TimeSpan { get; private set; }

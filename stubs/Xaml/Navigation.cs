@@ -172,7 +172,6 @@ namespace Windows.UI.Xaml.Controls
 
     public sealed class ScrollViewerViewChangedEventArgs
     {
-        public bool IsIntermediate { get; internal set; }
     }
 
     /// <summary>
@@ -244,7 +243,6 @@ namespace Windows.UI.Xaml.Controls
 
     public sealed class SemanticZoomViewChangedEventArgs
     {
-        public bool IsSourceZoomedInView { get; internal set; }
     }
 
     public delegate void SemanticZoomViewChangedEventHandler(object sender, SemanticZoomViewChangedEventArgs e);
@@ -298,7 +296,7 @@ namespace Windows.UI.Xaml.Controls
             }
             if (dp == IsZoomedInViewActiveProperty && ViewChangeCompleted != null)
             {
-                ViewChangeCompleted(this, new SemanticZoomViewChangedEventArgs { IsSourceZoomedInView = !(bool)newValue });
+                ViewChangeCompleted(this, new SemanticZoomViewChangedEventArgs());
             }
         }
     }

@@ -54,10 +54,6 @@ namespace Windows.UI.Xaml
 
     public sealed class DataTemplate : FrameworkTemplate
     {
-        public DependencyObject LoadContent()
-        {
-            return (DependencyObject)Load(null, new Dictionary<string, object>());
-        }
     }
 
     [ContentProperty(Name = "Storyboard")]

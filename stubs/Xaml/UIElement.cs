@@ -63,22 +63,12 @@ namespace Windows.UI.Xaml
 
     public class RoutedEventArgs
     {
-        public object OriginalSource { get; internal set; }
     }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
     public sealed class SizeChangedEventArgs : RoutedEventArgs
     {
-        internal SizeChangedEventArgs(Size previousSize, Size newSize)
-        {
-            PreviousSize = previousSize;
-            NewSize = newSize;
-        }
-
-        public Size PreviousSize { get; private set; }
-
-        public Size NewSize { get; private set; }
     }
 
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
@@ -357,11 +347,10 @@ namespace Windows.UI.Xaml
             {
                 return;
             }
-            Size previous = m_LastSize;
             m_LastSize = size;
             if (SizeChanged != null)
             {
-                SizeChanged(this, new SizeChangedEventArgs(previous, size));
+                SizeChanged(this, new SizeChangedEventArgs());
             }
         }
 
@@ -378,7 +367,7 @@ namespace Windows.UI.Xaml
             RoutedEventHandler handler = loaded ? Loaded : Unloaded;
             if (handler != null)
             {
-                handler(this, new RoutedEventArgs { OriginalSource = this });
+                handler(this, new RoutedEventArgs());
             }
         }
     }
@@ -444,7 +433,6 @@ namespace Windows.UI.Xaml
 
         internal static void Route(UIElement source, RoutedEvent routedEvent, RoutedEventArgs e)
         {
-            e.OriginalSource = source;
             for (UIElement node = source; node != null; node = node.VisualParent)
             {
                 node.OnRouted(routedEvent, e);
