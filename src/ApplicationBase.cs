@@ -108,6 +108,7 @@ namespace Ellaza.Framework.Common
         {
             base.OnSearchActivated(args);
             Launch(args);
+            IsLaunched = true;
         }
 
         protected virtual void Launch(IActivatedEventArgs e)

@@ -35,9 +35,9 @@ namespace Ellaza.Framework.Common.Tests
             Calls.Add("Refresh");
         }
 
-        public void Complete<T>(ResponseContainer<T> response, bool alwaysShowErrors = false)
+        public void Complete<T>(ResponseContainer<T> response, bool alwaysShowErrors = false, string messageIfError = null)
         {
-            AsyncMethodCompleted(response, null, alwaysShowErrors);
+            AsyncMethodCompleted(response, messageIfError, alwaysShowErrors);
         }
 
         protected override void OnServiceError<T>(ResponseContainer<T> responseContainer)
@@ -63,6 +63,12 @@ namespace Ellaza.Framework.Common.Tests
         protected override void InitializeServicePage(NavigationMode navigationMode)
         {
             Initialized.Add(navigationMode);
+        }
+
+        protected override void OnRefreshData()
+        {
+            Model.Calls.Add("OnRefreshData");
+            base.OnRefreshData();
         }
     }
 
@@ -108,6 +114,22 @@ namespace Ellaza.Framework.Common.Tests
             Host.SearchActivate("tea");
             Assert.Same(frame, RootFrame);
             Assert.True(frame.CanGoBack);
+        }
+
+        [Fact]
+        public void ALaunchAfterASearchStartKeepsTheFrameAndData()
+        {
+            TestApp app = TestHost.Start<TestApp>();
+            app.PersistedData.Data["user"] = "ada";
+            app.PersistedData.Save();
+
+            Host.SearchActivate("tea");
+            Frame frame = RootFrame;
+            app.PersistedData.Data["user"] = "grace";
+            Host.Launch("");
+
+            Assert.Same(frame, RootFrame);
+            Assert.Equal("grace", app.PersistedData.Data["user"]);
         }
 
         [Fact]
@@ -157,7 +179,7 @@ namespace Ellaza.Framework.Common.Tests
             back.Model.ErrorOccured = true;
             back.RefreshPage();
             Assert.False(back.Model.ErrorOccured);
-            Assert.Equal("Refresh", back.Model.Calls[back.Model.Calls.Count - 1]);
+            Assert.Equal(new[] { "OnRefreshData", "Refresh" }, back.Model.Calls.GetRange(back.Model.Calls.Count - 2, 2));
         }
 
         [Fact]
@@ -202,6 +224,8 @@ namespace Ellaza.Framework.Common.Tests
                 if (NetworkInterface.GetIsNetworkAvailable())
                 {
                     Assert.EndsWith("The service could not complete the request. Please try again later." + Environment.NewLine, output.ToString());
+                    model.Complete(new ResponseContainer<Item> { Success = false, ErrorMessage = "Boom" }, true, "Could not load the catalogue.");
+                    Assert.EndsWith("Could not load the catalogue." + Environment.NewLine, output.ToString());
                 }
             }
             finally

@@ -33,6 +33,12 @@ namespace Ellaza.Framework.Common.Tests
             Assert.Equal("api/?a=1", builder.GetRelativeUri());
             var client = new HttpClient { BaseAddress = new Uri("http://server/") };
             Assert.Equal("http://server/api/?a=1", builder.GetAbsoluteUri(client).ToString());
+            Assert.Equal("http://host/api/?a=1", builder.GetAbsoluteUri(new HttpClient()).ToString());
+
+            var noSlash = new UriBuilder("http://host/api/orders");
+            noSlash.AddParam("id", 7);
+            Assert.Equal("api/orders?id=7", noSlash.GetRelativeUri());
+            Assert.Equal("http://server/api/orders?id=7", noSlash.GetAbsoluteUri(client).ToString());
         }
 
         [Fact]

@@ -99,17 +99,16 @@ namespace Ellaza.Framework.Common.Helpers
             }
             else
             {
-                return new Uri(uriString, UriKind.Absolute);
+                return uriBuilder.Uri;
             }
         }
 
         public static string GetRelativeUri(this UriBuilder uriBuilder)
         {
             var path = uriBuilder.Path;
-            if (uriBuilder.Path != null && uriBuilder.Path.EndsWith("/"))
+            if (uriBuilder.Path != null && uriBuilder.Path.StartsWith("/"))
             {
-                // When the path ends with "/", its first character is removed, e.g. "/api/"
-                // becomes "api/".
+                // The leading "/" is removed, e.g. "/api/" becomes "api/".
                 path = uriBuilder.Path.Substring(1);
             }
 

@@ -55,7 +55,7 @@ namespace Ellaza.Framework.Common.Services
         {
             // The base refresh runs before the view model data is refreshed.
             base.RefreshPage();
-            ViewModelBase.RefreshData();
+            OnRefreshData();
         }
         #region Events
 

@@ -63,17 +63,21 @@ namespace Ellaza.Framework.Common.Services
         }
 
         /// <summary>
-        /// A missing network takes precedence over the response's own error message, and a generic
-        /// message is the last fallback. The dialog is not awaited, so this returns before the user
-        /// closes it.
+        /// A missing network takes precedence over the given message, then the response's own error
+        /// message, and a generic message is the last fallback. The dialog is not awaited, so this
+        /// returns before the user closes it.
         /// </summary>
-        protected virtual void OnServiceErrorShow<T>(ResponseContainer<T> responseContainer)
+        protected virtual void OnServiceErrorShow<T>(ResponseContainer<T> responseContainer, string messageIfError = null)
         {
             string message;
 
             if (!NetworkInterface.GetIsNetworkAvailable())
             {
                 message = CmnLocalizedResources.Instance.GetString("Application_NoNetwork_Error");
+            }
+            else if (!string.IsNullOrEmpty(messageIfError))
+            {
+                message = messageIfError;
             }
             else if (responseContainer != null && !string.IsNullOrEmpty(responseContainer.ErrorMessage))
             {
@@ -158,7 +162,7 @@ namespace Ellaza.Framework.Common.Services
                 {
                     ErrorOccured = true;
                 }
-                OnServiceErrorShow(responseContainer);
+                OnServiceErrorShow(responseContainer, messageIfError);
             }
         }
 
