@@ -57,11 +57,16 @@ namespace Ellaza.Framework.Common.Tests
         [Fact]
         public void ProgressContainerSwitchesBetweenContentAndProgress()
         {
-            var container = Show(new ProgressContainer { Content = new TextBlock() });
-            Assert.Equal("Loading...", container.Label);
+            var content = new TextBlock();
+            var container = Show(new ProgressContainer { Content = content });
+            TextBlock label = Part<Grid>(container, "grdProgress").GetVisualDescendents<TextBlock>(false).Single();
+            Assert.Equal("Loading...", label.Text);
+            container.Label = "Saving order...";
+            Assert.Equal("Saving order...", label.Text);
 
             container.IsInProgress = true;
-            Assert.Equal(Visibility.Collapsed, Part<ContentPresenter>(container, "contentPresenter").Visibility);
+            Assert.Equal(Visibility.Collapsed, content.GetVisualParent<ContentPresenter>().Visibility);
+            Assert.Empty(container.GetVisualDescendents<TextBlock>(true));
             Assert.Equal(Visibility.Visible, Part<Grid>(container, "grdProgress").Visibility);
             Assert.True(Part<ProgressRing>(container, "progressRing").IsActive);
 
@@ -103,11 +108,12 @@ namespace Ellaza.Framework.Common.Tests
         [Fact]
         public void LabeledTextBoxShowsItsLabelOnlyWhileEmptyAndUnfocused()
         {
-            var box = new LabeledTextBox();
+            var box = new LabeledTextBox { Label = "User name" };
             var other = new TextBox();
             Show(new StackPanel { Children = { box, other } });
             TextBlock label = Part<TextBlock>(box, "txbLabel");
             Assert.Equal(Visibility.Visible, label.Visibility);
+            Assert.Equal("User name", label.Text);
 
             box.Focus(FocusState.Programmatic);
             Assert.Equal(Visibility.Collapsed, label.Visibility);
@@ -116,6 +122,7 @@ namespace Ellaza.Framework.Common.Tests
             Assert.Equal(Visibility.Collapsed, label.Visibility);
             box.Text = "";
             Assert.Equal(Visibility.Visible, label.Visibility);
+            Assert.Equal("User name", label.Text);
 
             box.HideLabelOnFocus = false;
             box.Focus(FocusState.Programmatic);
@@ -125,10 +132,11 @@ namespace Ellaza.Framework.Common.Tests
         [Fact]
         public void LabeledPasswordBoxTakesThePasswordAndHidesItsLabel()
         {
-            var box = new LabeledPasswordBox();
+            var box = new LabeledPasswordBox { Label = "Password" };
             var other = new TextBox();
             Show(new StackPanel { Children = { box, other } });
             TextBlock label = Part<TextBlock>(box, "txbLabel");
+            Assert.Equal("Password", label.Text);
             PasswordBox input = box.GetVisualDescendents<PasswordBox>(false).Single();
 
             input.Focus(FocusState.Programmatic);
@@ -238,6 +246,14 @@ namespace Ellaza.Framework.Common.Tests
             Host.Tap(combo);
             Host.Tap(elsewhere);
             Assert.False(popup.IsOpen);
+
+            Host.Tap(combo);
+            Host.Tap((ListViewItem)combo.ContainerFromIndex(0));
+            Assert.Equal("tea", combo.SelectedItem);
+            Assert.False(popup.IsOpen);
+
+            combo.ItemsSource = new List<string> { "juice", "milk" };
+            Assert.Same(popup, combo.ContainerFromIndex(1).GetVisualParent<Popup>());
         }
 
         [Fact]
@@ -250,6 +266,7 @@ namespace Ellaza.Framework.Common.Tests
 
             Host.Tap(Part<TextBlock>(item, "TxbHeader"));
             Assert.Equal(1, headerTaps);
+            Assert.Equal("Section", Part<TextBlock>(item, "TxbHeader").Text);
 
             Rectangle overlay = Part<Rectangle>(item, "zoomRectangle");
             scrollViewer.ZoomToFactor(0.5f);

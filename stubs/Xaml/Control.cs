@@ -24,6 +24,9 @@ namespace Windows.UI.Xaml.Controls
         public static DependencyProperty VerticalContentAlignmentProperty { get; } =
             DependencyProperty.Register("VerticalContentAlignment", typeof(VerticalAlignment), typeof(Control), null);
 
+        public static DependencyProperty BackgroundProperty { get; } =
+            DependencyProperty.Register("Background", typeof(Media.Brush), typeof(Control), null);
+
         private static readonly Dictionary<Assembly, ResourceDictionary> s_Themes = new Dictionary<Assembly, ResourceDictionary>();
 
         private bool m_TemplateApplied;
@@ -54,6 +57,12 @@ namespace Windows.UI.Xaml.Controls
         {
             get { return (VerticalAlignment)GetValue(VerticalContentAlignmentProperty); }
             set { SetValue(VerticalContentAlignmentProperty, value); }
+        }
+
+        public Media.Brush Background
+        {
+            get { return (Media.Brush)GetValue(BackgroundProperty); }
+            set { SetValue(BackgroundProperty, value); }
         }
 
         protected object DefaultStyleKey { get; set; }
@@ -189,9 +198,12 @@ namespace Windows.UI.Xaml.Controls
             set { SetValue(ContentTemplateProperty, value); }
         }
 
+        /// <summary>
+        /// The content is the control's own child until a ContentPresenter of its template takes it.
+        /// </summary>
         internal override IEnumerable<UIElement> VisualChildren
         {
-            get { return base.VisualChildren.Concat(new[] { Content as UIElement }.Where(content => content != null)); }
+            get { return base.VisualChildren.Concat(new[] { Content as UIElement }.Where(content => content != null && content.VisualParent == this)); }
         }
 
         internal override void OnHostPropertyChanged(DependencyProperty dp, object oldValue, object newValue)
@@ -211,10 +223,19 @@ namespace Windows.UI.Xaml.Controls
         public static DependencyProperty ContentProperty { get; } =
             DependencyProperty.Register("Content", typeof(object), typeof(ContentPresenter), null);
 
+        public static DependencyProperty ContentTemplateProperty { get; } =
+            DependencyProperty.Register("ContentTemplate", typeof(DataTemplate), typeof(ContentPresenter), null);
+
         public object Content
         {
             get { return GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
+        }
+
+        public DataTemplate ContentTemplate
+        {
+            get { return (DataTemplate)GetValue(ContentTemplateProperty); }
+            set { SetValue(ContentTemplateProperty, value); }
         }
 
         internal override IEnumerable<UIElement> VisualChildren
@@ -322,6 +343,43 @@ namespace Windows.UI.Xaml.Controls
 
     public class Grid : Panel
     {
+    }
+
+    [ContentProperty(Name = "Child")]
+    public sealed class Border : FrameworkElement
+    {
+        public static DependencyProperty ChildProperty { get; } =
+            DependencyProperty.Register("Child", typeof(UIElement), typeof(Border), null);
+
+        public static DependencyProperty BackgroundProperty { get; } =
+            DependencyProperty.Register("Background", typeof(Media.Brush), typeof(Border), null);
+
+        public UIElement Child
+        {
+            get { return (UIElement)GetValue(ChildProperty); }
+            set { SetValue(ChildProperty, value); }
+        }
+
+        public Media.Brush Background
+        {
+            get { return (Media.Brush)GetValue(BackgroundProperty); }
+            set { SetValue(BackgroundProperty, value); }
+        }
+
+        internal override IEnumerable<UIElement> VisualChildren
+        {
+            get { return new[] { Child }.Where(child => child != null); }
+        }
+
+        internal override void OnHostPropertyChanged(DependencyProperty dp, object oldValue, object newValue)
+        {
+            base.OnHostPropertyChanged(dp, oldValue, newValue);
+            if (dp == ChildProperty)
+            {
+                Detach(oldValue);
+                Attach(this, newValue);
+            }
+        }
     }
 
     public class StackPanel : Panel

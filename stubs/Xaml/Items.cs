@@ -138,7 +138,11 @@ namespace Windows.UI.Xaml.Controls
         {
             m_Containers.ForEach(Detach);
             m_Containers.Clear();
-            m_ItemsHost = FindItemsPresenter(TemplateRoot) ?? (UIElement)this;
+            // Once found, the ItemsPresenter stays the host wherever the control's code moves it.
+            if (!(m_ItemsHost is ItemsPresenter))
+            {
+                m_ItemsHost = FindItemsPresenter(TemplateRoot) ?? (UIElement)this;
+            }
             foreach (object item in Items)
             {
                 UIElement container = (UIElement)(IsItemItsOwnContainerOverride(item) ? item : GetContainerForItemOverride());
@@ -213,6 +217,18 @@ namespace Windows.UI.Xaml.Controls
 
     public class SelectorItem : ContentControl
     {
+        /// <summary>
+        /// A tap selects this container's item in the ListViewBase that holds it.
+        /// </summary>
+        internal override void OnRouted(RoutedEvent routedEvent, RoutedEventArgs e)
+        {
+            ListViewBase owner = VisualParent as ListViewBase ?? (VisualParent == null ? null : VisualParent.TemplatedParent as ListViewBase);
+            if (routedEvent == RoutedEvent.Tapped && owner != null)
+            {
+                owner.SelectedItem = owner.Items[owner.Containers.ToList().IndexOf(this)];
+            }
+            base.OnRouted(routedEvent, e);
+        }
     }
 
     public class ListViewItem : SelectorItem

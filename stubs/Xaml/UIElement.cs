@@ -261,6 +261,9 @@ namespace Windows.UI.Xaml
         public static DependencyProperty DataContextProperty { get; } =
             DependencyProperty.Register("DataContext", typeof(object), typeof(FrameworkElement), null);
 
+        public static DependencyProperty StyleProperty { get; } =
+            DependencyProperty.Register("Style", typeof(Style), typeof(FrameworkElement), null);
+
         private ResourceDictionary m_Resources;
 
         private Size m_LastSize;
@@ -299,6 +302,12 @@ namespace Windows.UI.Xaml
         {
             get { return GetValue(DataContextProperty); }
             set { SetValue(DataContextProperty, value); }
+        }
+
+        public Style Style
+        {
+            get { return (Style)GetValue(StyleProperty); }
+            set { SetValue(StyleProperty, value); }
         }
 
         public ResourceDictionary Resources

@@ -15,8 +15,9 @@ namespace Windows.UI.Xaml.Markup
     /// <summary>
     /// Element types from the presentation namespace and "using:" namespaces, x:Name, x:Key, plain
     /// attribute values converted to the property type, attached Owner.Property attributes,
-    /// property elements and content properties. Templates stay unread until used; values in braces
-    /// are left unset.
+    /// property elements and content properties. Templates stay unread until used; in a template,
+    /// {TemplateBinding Name} follows the templated control's Name property, and other values in
+    /// braces are left unset.
     /// </summary>
     public static class XamlReader
     {
@@ -138,6 +139,15 @@ namespace Windows.UI.Xaml.Markup
             private void SetAttribute(object instance, XElement element, XAttribute attribute)
             {
                 string name = attribute.Name.LocalName;
+                if (attribute.Value.StartsWith("{TemplateBinding ") && m_TemplatedParent != null)
+                {
+                    DependencyObject target = (DependencyObject)instance;
+                    DependencyProperty targetProperty = DependencyProperty.Find(instance.GetType(), name);
+                    DependencyProperty source = DependencyProperty.Find(m_TemplatedParent.GetType(), attribute.Value.Substring(17).TrimEnd('}').Trim());
+                    target.SetValue(targetProperty, m_TemplatedParent.GetValue(source));
+                    m_TemplatedParent.RegisterPropertyChangedCallback(source, (sender, dp) => target.SetValue(targetProperty, sender.GetValue(dp)));
+                    return;
+                }
                 if (attribute.IsNamespaceDeclaration || attribute.Value.StartsWith("{"))
                 {
                     return;
