@@ -49,6 +49,21 @@ namespace Ellaza.Framework.Common.Tests
             Interaction.GetBehaviors(element).Remove(behavior);
             Assert.Null(behavior.AssociatedObject);
             Assert.Equal(2, behavior.Detached);
+            root.Children.Remove(element);
+            Assert.Equal(2, behavior.Detached);
+
+            var other = new Grid();
+            root.Children.Add(element);
+            root.Children.Add(other);
+            behavior.AssociatedObject = element;
+            behavior.AssociatedObject = other;
+            root.Children.Remove(element);
+            Assert.Equal(3, behavior.Detached);
+
+            var cleared = new CountingBehavior();
+            Interaction.GetBehaviors(other).Add(cleared);
+            Interaction.GetBehaviors(other).Clear();
+            Assert.Null(cleared.AssociatedObject);
         }
 
         [Fact]

@@ -259,6 +259,12 @@ namespace Ellaza.Framework.Common.Tests
         [Fact]
         public async Task PageItemContainerHandlesHeaderTapsAndZoom()
         {
+            var alone = Show(new PageItemContainer());
+            int aloneTaps = 0;
+            alone.HeaderTapped += (sender, e) => aloneTaps++;
+            Host.Tap(Part<TextBlock>(alone, "TxbHeader"));
+            Assert.Equal(1, aloneTaps);
+
             var item = new PageItemContainer { Text = "Section", Margin = new Thickness(600, 0, 0, 0), Width = 300, Height = 200 };
             var scrollViewer = Show(new ScrollViewer { Content = new StackPanel { Children = { item } } });
             int headerTaps = 0;
@@ -300,6 +306,11 @@ namespace Ellaza.Framework.Common.Tests
             Assert.Same(otherTemplate, second.ContentTemplate);
             Assert.Equal(1, VariableSizedWrapGrid.GetColumnSpan(second));
             Assert.NotNull(first.GetVisualParent<ScrollViewer>());
+
+            var withoutItems = Show(new GridViewCustomItems { ItemsViewDescriptor = new ItemsViewDescriptor { ItemTemplate = otherTemplate, Items = null }, ItemsSource = new List<string> { "m", "n" } });
+            var plain = (GridViewItem)withoutItems.ContainerFromIndex(0);
+            Assert.Same(otherTemplate, plain.ContentTemplate);
+            Assert.Equal(1, VariableSizedWrapGrid.GetRowSpan(plain));
         }
 
         [Fact]

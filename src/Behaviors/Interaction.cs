@@ -21,7 +21,7 @@ namespace Ellaza.Framework.Common.Behaviors
 
             if (behaviors == null)
             {
-                behaviors = new ObservableCollection<Behavior>();
+                behaviors = new BehaviorCollection();
                 behaviors.CollectionChanged += (sender, e) => Behaviors_CollectionChanged((FrameworkElement)obj, e);
                 obj.SetValue(BehaviorsProperty, behaviors);
             }
@@ -44,6 +44,20 @@ namespace Ellaza.Framework.Common.Behaviors
                 foreach (Behavior behavior in e.NewItems)
                 {
                     behavior.AssociatedObject = element;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Clear removes the behaviors one by one, so each is detached as on Remove.
+        /// </summary>
+        private sealed class BehaviorCollection : ObservableCollection<Behavior>
+        {
+            protected override void ClearItems()
+            {
+                while (Count > 0)
+                {
+                    RemoveAt(Count - 1);
                 }
             }
         }

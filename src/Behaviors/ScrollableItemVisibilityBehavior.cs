@@ -107,7 +107,7 @@ namespace Ellaza.Framework.Common.Behaviors
             if (m_ScrollViewer == null)
             {
                 // The parent ScrollViewer can only be found after Loaded, once the element is in
-                // the visual tree. If none is found, HandleScrollChanged below dereferences null.
+                // the visual tree. If none is found, HandleScrollChanged below checks nothing.
                 m_ScrollViewer = ControlsHelper.GetVisualParent<ScrollViewer>(AssociatedObject);
 
                 // Subscribe to ScrollViewers event
@@ -197,9 +197,9 @@ namespace Ellaza.Framework.Common.Behaviors
         /// <param name="forceRefresh">forces refresh of visibility</param>
         private void HandleScrollChanged(bool forceRefresh = false)
         {
-            // While zoomed, or while the item is hidden, the check is skipped and IsItemVisible
-            // keeps its last value.
-            if (!m_ScrollViewer.ZoomFactor.Equals(1) || AssociatedObject.Visibility != Visibility.Visible)
+            // Without a ScrollViewer, while zoomed, or while the item is hidden, the check is
+            // skipped and IsItemVisible keeps its last value.
+            if (m_ScrollViewer == null || !m_ScrollViewer.ZoomFactor.Equals(1) || AssociatedObject.Visibility != Visibility.Visible)
             {
                 return;
             }

@@ -32,10 +32,13 @@ namespace Ellaza.Framework.Common.Behaviors.Base
             set
             {
                 // OnDetaching runs while the old element is still assigned, so overrides can
-                // unhook from it. Assigning null only detaches.
+                // unhook from it; the old element's Loaded and Unloaded then no longer reach this
+                // behavior. Assigning null only detaches.
                 if (m_AssociatedObject != null)
                 {
                     OnDetaching();
+                    m_AssociatedObject.Unloaded -= AssociatedObjectUnloaded;
+                    m_AssociatedObject.Loaded -= AssociatedObjectLoaded;
                 }
                 m_AssociatedObject = value;
                 if (value != null)

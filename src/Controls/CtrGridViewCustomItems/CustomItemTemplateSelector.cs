@@ -43,9 +43,8 @@ namespace Ellaza.Framework.Common.Controls.CtrGridViewCustomItems
             // IndexOf returns -1 for an item not in the list. That only matches a descriptor with
             // ItemIndex -1. Duplicate items all resolve to the first index.
             var currentIndex = items.IndexOf(item);
-            // Throws if Items has been set to null; GridViewCustomItems guards against that, but
-            // this method does not.
-            var currentItemViewDescriptor = this.ItemsViewDescriptor.Items.FirstOrDefault(id => id.ItemIndex == currentIndex);
+            // Items set to null leaves only the descriptor-wide template, as in GridViewCustomItems.
+            var currentItemViewDescriptor = this.ItemsViewDescriptor.Items == null ? null : this.ItemsViewDescriptor.Items.FirstOrDefault(id => id.ItemIndex == currentIndex);
 
             // Priority order: the per-index template first, then the descriptor-wide template,
             // then the base selector.
