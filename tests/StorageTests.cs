@@ -116,6 +116,10 @@ namespace Ellaza.Framework.Common.Tests
             restored.Load();
 
             Assert.Equal("response", restored.GetCachedResponse("http://host/items").GetCachedData<string>());
+
+            Assert.Same(cached, holder.Update("newer", "http://host/items", DateTime.Now.AddDays(1)));
+            Assert.Equal("newer", cached.GetCachedData<string>());
+            Assert.Single(Directory.GetFiles(Path.Combine(TestHost.LocalFolder, "CacheHolder", "CachedSerializedResponses")));
         }
 
         [Fact]

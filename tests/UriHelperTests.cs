@@ -22,6 +22,12 @@ namespace Ellaza.Framework.Common.Tests
             var bare = new UriBuilder("http://host/api/");
             bare.AddParam("flag", null);
             Assert.Equal("?flag", bare.Query);
+
+            var reserved = new UriBuilder("http://host/api/");
+            reserved.AddParam("q", "tea & cake=1+1#2");
+            reserved.AddParam("tags", new List<string> { "a,b", "c&d" });
+            Assert.Equal("?q=tea%20%26%20cake%3D1%2B1%232&tags=a%2Cb,c%26d", reserved.Query);
+            Assert.Equal("tea%20%26%20cake%3D1%2B1%232", UriHelper.ParseParams(reserved.Uri.Query)["q"]);
         }
 
         [Fact]
@@ -51,6 +57,8 @@ namespace Ellaza.Framework.Common.Tests
             Dictionary<string, string> bare = UriHelper.ParseParams("a&b=2");
             Assert.Null(bare["a"]);
             Assert.Equal("2", bare["b"]);
+
+            Assert.Equal("2", UriHelper.ParseParams("a=1&a=2")["a"]);
         }
     }
 }

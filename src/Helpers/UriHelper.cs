@@ -21,9 +21,9 @@ namespace Ellaza.Framework.Common.Helpers
                 //Add each value
                 foreach (var item in listValue)
                 {
-                    // Items are joined with commas and no escaping, so a comma inside an item
-                    // cannot be told apart from the separator.
-                    valueString += item + ",";
+                    // Each item is escaped before the commas join them, so a comma inside an item
+                    // stays apart from the separator.
+                    valueString += Uri.EscapeDataString(Convert.ToString(item)) + ",";
                 }
 
                 //Remove last comma
@@ -37,7 +37,7 @@ namespace Ellaza.Framework.Common.Helpers
             else
             {
                 //Else set value string from value
-                valueString = value != null ? value.ToString() : string.Empty;
+                valueString = value != null ? Uri.EscapeDataString(value.ToString()) : string.Empty;
             }
 
             //IF NO Value Set Yet
@@ -47,12 +47,12 @@ namespace Ellaza.Framework.Common.Helpers
                 if (!string.IsNullOrEmpty(valueString))
                 {
                     //Set querystring
-                    uriBuilder.Query = string.Format("{0}={1}", Uri.EscapeUriString(key), Uri.EscapeUriString(valueString));
+                    uriBuilder.Query = string.Format("{0}={1}", Uri.EscapeDataString(key), valueString);
                 }
                 else
                 {
                     // A null or empty value adds the bare key with no equals sign.
-                    uriBuilder.Query = Uri.EscapeUriString(key);                
+                    uriBuilder.Query = Uri.EscapeDataString(key);                
                 }
             }
             else
@@ -72,12 +72,12 @@ namespace Ellaza.Framework.Common.Helpers
                 if (!string.IsNullOrEmpty(valueString))
                 {
                     //Append to querystring
-                    uriBuilder.Query = existingQuery + string.Format("&{0}={1}", Uri.EscapeUriString(key), Uri.EscapeUriString(valueString));
+                    uriBuilder.Query = existingQuery + string.Format("&{0}={1}", Uri.EscapeDataString(key), valueString);
                 }
                 else
                 {
                     //Append to querystring
-                    uriBuilder.Query = existingQuery + string.Format("&{0}", Uri.EscapeUriString(key));
+                    uriBuilder.Query = existingQuery + string.Format("&{0}", Uri.EscapeDataString(key));
                 }
             }
         }
@@ -155,8 +155,8 @@ namespace Ellaza.Framework.Common.Helpers
                     value = keyValue.Substring(index + 1);
                 }
 
-                // Add throws when a key appears twice, e.g. "a=1&a=2".
-                queryStringVars.Add(key, value);
+                // A key that appears twice keeps its last value, e.g. "a=1&a=2" gives "2".
+                queryStringVars[key] = value;
             }
 
             return queryStringVars;

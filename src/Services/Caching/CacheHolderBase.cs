@@ -187,8 +187,8 @@ namespace Ellaza.Framework.Common.Services.Caching
                 }
                 else
                 {
-                    // The lock keeps lookup and add together, so two callers for one URL don't
-                    // both add an item. The writes below run outside it.
+                    // The lock keeps lookup, add and the writes below together, so two callers for
+                    // one URL neither both add an item nor mix their values in it.
                     if( ContainsCacheResponse( key ) )
                     {
                         cachedItem = GetCachedResponse( key );
@@ -199,18 +199,18 @@ namespace Ellaza.Framework.Common.Services.Caching
                         AddToCachedResponses( cachedItem );
                     }
                 }
+
+                // An item already cached overwrites its own file; a new item gets a new file name.
+                location = cachedItem.ResponseLocation ?? string.Format( CACHE_SERIALIZED_RESPONSES_LOCATION, Guid.NewGuid() );
+                StorageXmlHelper.SaveObject<T>( data, location );
+
+                cachedItem.Date = DateTime.Now;
+                cachedItem.RequestUrl = key;
+                cachedItem.ResponseLocation = location;
+                cachedItem.ExpirationDate = expirationDate;
+                // The base implementation does nothing. Subclasses keep the in-memory copy.
+                cachedItem.SetCachedData( data );
             }
-
-            // Every update writes a new file name, and the item is then pointed at it.
-            location = string.Format( CACHE_SERIALIZED_RESPONSES_LOCATION, Guid.NewGuid() );
-            StorageXmlHelper.SaveObject<T>( data, location );
-
-            cachedItem.Date = DateTime.Now;
-            cachedItem.RequestUrl = key;
-            cachedItem.ResponseLocation = location;
-            cachedItem.ExpirationDate = expirationDate;
-            // The base implementation does nothing. Subclasses keep the in-memory copy.
-            cachedItem.SetCachedData( data );
 
             return cachedItem;
         }
