@@ -147,6 +147,17 @@ namespace Ellaza.Framework.Common.Tests
             Assert.Equal("", events);
             zoom.IsZoomedInViewActive = true;
             Assert.Equal("second hidden;", events);
+
+            events = "";
+            list.Items.Remove(second);
+            second.Margin = new Thickness(0);
+            scrollViewer.ScrollToHorizontalOffset(0);
+            Assert.DoesNotContain("second", events);
+            list.Items.Add(second);
+            Assert.EndsWith("second visible;", events);
+            events = "";
+            scrollViewer.ScrollToHorizontalOffset(3000);
+            Assert.Equal("second hidden;", events);
         }
     }
 }

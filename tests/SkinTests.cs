@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Ellaza.Framework.Common.Controls.CtrSkins;
 using Ellaza.Framework.Common.Controls.CtrSkins.Models;
 using Ellaza.Framework.Common.Localization;
@@ -19,6 +20,16 @@ namespace Ellaza.Framework.Common.Tests
         }
     }
 
+    public class LateSkinApp : TestApp
+    {
+        public string Location;
+
+        public override string SkinDataLocation
+        {
+            get { return Location; }
+        }
+    }
+
     public class SkinTests
     {
         [Fact]
@@ -32,9 +43,14 @@ namespace Ellaza.Framework.Common.Tests
         [Fact]
         public void SkinDecoderTurnsItemsIntoResources()
         {
-            TestHost.Start<TestApp>().Resources["SharedBrush"] = "shared";
+            LateSkinApp app = TestHost.Start<LateSkinApp>();
+            typeof(SkinDataContainer).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             var decoder = new CvtSkinDecoder();
             Func<string, string, object> decode = (schema, item) => decoder.Convert(schema, null, item, null);
+            Assert.Null(decode("Night", "Title"));
+
+            app.Location = "Skins.xml";
+            app.Resources["SharedBrush"] = "shared";
 
             Assert.Equal(120, ((SolidColorBrush)decode("Default", "Accent")).Color.G);
             Assert.Equal("ms-appx:///Assets/night.png", ((BitmapImage)decode("Night", "Logo")).UriSource.OriginalString);
@@ -80,6 +96,9 @@ namespace Ellaza.Framework.Common.Tests
 
             manager.CurrentSkinKey = "Night";
             Assert.Equal("Moonlight", title.Text);
+
+            title.SetValue(SkinManager.SkinDescriptorProperty, null);
+            Assert.Null(SkinManager.GetSkinDescriptor(title));
         }
     }
 }

@@ -164,9 +164,31 @@ namespace Ellaza.Framework.Common.Behaviors
             // We subscribe to loaded event form associated item
             if (m_ScrollViewer == null)
             {
-                // Handlers are only attached on Loaded. No detach path exists, so the
-                // subscriptions last as long as the scroll viewer and zoom control.
+                // The scroll viewer and zoom handlers are attached on Loaded and removed on
+                // detaching; removing first keeps one Loaded subscription across re-attaches.
+                AssociatedObject.Loaded -= AssociatedObject_Loaded;
                 AssociatedObject.Loaded += AssociatedObject_Loaded;
+            }
+        }
+
+        /// <summary>
+        /// Unhooks from the ScrollViewer and SemanticZoom, which outlive the item; the next Loaded
+        /// finds them again.
+        /// </summary>
+        protected override void OnDetaching()
+        {
+            base.OnDetaching();
+
+            if (m_ScrollViewer != null)
+            {
+                m_ScrollViewer.ViewChanged -= ScrollViewer_ViewChanged;
+                m_ScrollViewer = null;
+            }
+
+            if (m_SemanticZoom != null)
+            {
+                m_SemanticZoom.ViewChangeCompleted -= SemanticZoom_ViewChangeCompleted;
+                m_SemanticZoom = null;
             }
         }
 

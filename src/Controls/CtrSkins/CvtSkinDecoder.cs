@@ -36,18 +36,20 @@ namespace Ellaza.Framework.Common.Controls.CtrSkins
         #region Methods
 
         /// <summary>
-        /// In the designer no skin data is loaded, so null is returned there.
+        /// In the designer, or while no skin file is set, no skin data is loaded, so null is
+        /// returned there; a converter created before the skin file was set reads it once it is.
         /// </summary>
         private object GetSkinItemObject(string skinSchemaKey, string skinItemKey)
         {
-            if (DesignMode.DesignModeEnabled)
+            SkinDataContainer skinData = this.m_SkinData ?? SkinDataContainer.Instance;
+            if (DesignMode.DesignModeEnabled || skinData == null)
                 return null;
-            SkinSchema schema = this.m_SkinData.Schemas.FirstOrDefault(schemaWhere => schemaWhere.Key == skinSchemaKey);
+            SkinSchema schema = skinData.Schemas.FirstOrDefault(schemaWhere => schemaWhere.Key == skinSchemaKey);
             // An unknown schema key falls back to the schema keyed "Default". If that is also
             // missing, the result is null.
             if (schema == null && skinSchemaKey != "Default")
             {
-                schema = this.m_SkinData.Schemas.FirstOrDefault(schemaWhere => schemaWhere.Key == "Default");
+                schema = skinData.Schemas.FirstOrDefault(schemaWhere => schemaWhere.Key == "Default");
             }
             if (schema == null)
                 return null;

@@ -38,9 +38,15 @@ namespace Ellaza.Framework.Common.Controls.CtrSkins
                 // Compare before assigning so reattaching the same owner neither rehooks
                 // LayoutUpdated nor reapplies the skin.
                 bool isOwnerChanged = !object.Equals(m_Owner, value);
+                FrameworkElement oldElement = m_Owner as FrameworkElement;
                 m_Owner = value;
                 if (isOwnerChanged)
                 {
+                    // The previous owner's lookup is no longer wanted.
+                    if (oldElement != null)
+                    {
+                        oldElement.LayoutUpdated -= Owner_LayoutUpdated;
+                    }
                     FrameworkElement element = Owner as FrameworkElement;
                     // Without an explicit SkinManager, wait for the first layout pass so the
                     // visual tree is there to search for an enclosing UserControl.

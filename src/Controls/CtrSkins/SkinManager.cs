@@ -159,8 +159,11 @@ namespace Ellaza.Framework.Common.Controls.CtrSkins
         public static void SetSkinDescriptor(DependencyObject obj, SkinDescriptor skinDescriptor)
         {
             // Owner must be set before the value is stored, because setting it triggers the skin
-            // lookup; a null descriptor throws here.
-            skinDescriptor.Owner = obj;
+            // lookup; a null descriptor (the property cleared) has no owner to set.
+            if (skinDescriptor != null)
+            {
+                skinDescriptor.Owner = obj;
+            }
             obj.SetValue(SkinDescriptorProperty, skinDescriptor);
         }
 
