@@ -97,6 +97,8 @@ namespace Ellaza.Framework.Common.Tests
             presenter.MyRate = 8;
             Assert.Equal(new[] { rated, rated, rated, rated, empty }, stars());
             Assert.False(presenter.CanRate);
+            presenter.MaxRate = 5;
+            Assert.Equal(new[] { rated, rated, rated, rated, rated }, stars());
 
             presenter.MyRate = -1;
             presenter.Rating = -1;

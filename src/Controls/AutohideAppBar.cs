@@ -165,6 +165,11 @@ namespace Ellaza.Framework.Common.Controls
         private static void OnAssociatedFramePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             AutohideAppBar appBar = (AutohideAppBar)d;
+            Frame oldFrame = e.OldValue as Frame;
+            if (oldFrame != null)
+            {
+                oldFrame.Navigating -= appBar.AssociatedFrame_Navigating;
+            }
             appBar.OnAssociatedFramePropertyChanged();
         }
 
@@ -185,8 +190,8 @@ namespace Ellaza.Framework.Common.Controls
         }
 
         /// <summary>
-        /// A null frame is ignored. The handler is never removed from a frame that was set earlier,
-        /// so switching frames leaves both subscribed.
+        /// A null frame is ignored. The frame that was set earlier has been unhooked by the static
+        /// callback, so only the current frame closes the bar.
         /// </summary>
         private void OnAssociatedFramePropertyChanged()
         {

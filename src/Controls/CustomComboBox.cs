@@ -310,8 +310,9 @@ namespace Ellaza.Framework.Common.Controls
 
         private void StbPopupOpen_Completed(object sender, object e)
         {
-            // Back to automatic height, so later content changes resize the list instead of
-            // staying at the animated value.
+            // Stopping releases the held end values; back to automatic height, so later content
+            // changes resize the list instead of staying at the animated value.
+            m_StbPopupOpen.Stop();
             m_RootScrollViewer.Height = double.NaN;
         }
         #endregion

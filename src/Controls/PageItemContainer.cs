@@ -154,10 +154,11 @@ namespace Ellaza.Framework.Common.Controls
                 }
 
                 // Waits half a second before re-enabling visibility tracking, so the scroll that
-                // follows the zoom-in does not report items passing by.
+                // follows the zoom-in does not report items passing by; a zoom-out in that time
+                // keeps it paused.
                 await Task.Delay(500);
 
-                m_ScrollableItemVisibilityBehavior.IsEnabled = true;
+                m_ScrollableItemVisibilityBehavior.IsEnabled = !m_IsZoomOut;
             }
 
         }
@@ -224,6 +225,8 @@ namespace Ellaza.Framework.Common.Controls
 
             if (m_ScrollViewerParent != null)
             {
+                // Removing first keeps one subscription when the template is applied again.
+                m_ScrollViewerParent.ViewChanged -= ScrollViewerParent_ViewChanged;
                 m_ScrollViewerParent.ViewChanged += ScrollViewerParent_ViewChanged;
                 m_ZoomRectangle.PointerEntered += ZoomRectangle_PointerEntered;
                 m_ZoomRectangle.PointerExited += ZoomRectangle_PointerExited;
@@ -238,12 +241,15 @@ namespace Ellaza.Framework.Common.Controls
                 }
             }
 
-            // A new behavior is added each time the template is applied, and the header Tapped
-            // handler is also attached each time.
-            ObservableCollection<Behavior> behaviorCollection = Interaction.GetBehaviors(this);
-            m_ScrollableItemVisibilityBehavior = new ScrollableItemVisibilityBehavior();
-            behaviorCollection.Add(m_ScrollableItemVisibilityBehavior);
-            m_ScrollableItemVisibilityBehavior.ItemChangedToVisible += ScrollableItemVisibilityBehavior_ItemChangedToVisible;
+            // One behavior serves the control however often the template is applied; the header
+            // Tapped handler goes on each new header.
+            if (m_ScrollableItemVisibilityBehavior == null)
+            {
+                ObservableCollection<Behavior> behaviorCollection = Interaction.GetBehaviors(this);
+                m_ScrollableItemVisibilityBehavior = new ScrollableItemVisibilityBehavior();
+                behaviorCollection.Add(m_ScrollableItemVisibilityBehavior);
+                m_ScrollableItemVisibilityBehavior.ItemChangedToVisible += ScrollableItemVisibilityBehavior_ItemChangedToVisible;
+            }
 
             this.m_TxbHeader.Tapped += TxbHeader_Tapped;
         }

@@ -320,8 +320,9 @@ namespace Ellaza.Framework.Common.Controls
                 else
                 {
                     // Scales the score to five stars. With maxRate 10 a score of 7 gives 3.5:
-                    // three full stars, one half star, one empty.
-                    double adjustedRating = ratingValue / maxRate * STARS_COUNT;
+                    // three full stars, one half star, one empty. A score above maxRate fills all
+                    // five.
+                    double adjustedRating = Math.Min(ratingValue / maxRate * STARS_COUNT, STARS_COUNT);
 
                     m_TxtNull.Visibility = Visibility.Collapsed;
                     m_TxtNull.Text = string.Empty;
