@@ -14,7 +14,7 @@ namespace Ellaza.Framework.Common.Services.Caching
         #region Constants
 
         /// <summary>
-        /// Paths are relative to app storage. {0} takes a new Guid for each saved response.
+        /// Paths are relative to app storage. {0} takes a new Guid for each newly cached response.
         /// </summary>
         protected const string CACHE_INDEX_LOCATION = @"CacheHolder\CacheData.xml";
 
