@@ -89,12 +89,12 @@ namespace Ellaza.Framework.Common
         {
             // Values are rewritten while iterating, which a plain foreach over the dictionary
             // would not allow.
-            foreach( KeyValuePair<string, bool> it in new IterIsolate( m_IsInProgress ) )
+            foreach( KeyValuePair<string, bool> it in new List<KeyValuePair<string, bool>>( m_IsInProgress ) )
             {
                 m_IsInProgress[it.Key] = true;
             }
 
-            foreach( KeyValuePair<string, object> it in new IterIsolate( m_Data ) )
+            foreach( KeyValuePair<string, object> it in new List<KeyValuePair<string, object>>( m_Data ) )
             {
                 m_Data[it.Key] = null;
             }
