@@ -32,7 +32,7 @@ namespace Ellaza.Framework.Common.Converters
             if (!string.IsNullOrEmpty((string)parameter))
             {
                 // The TryParse result is ignored; on a failed parse inverse is set back to false.
-                var b = bool.TryParse((string)parameter, out inverse);                
+                bool.TryParse((string)parameter, out inverse);                
             }
 
             // Anything that is not an IList counts as empty, so a bare IEnumerable or a lazy query

@@ -29,7 +29,7 @@ namespace Ellaza.Framework.Common.Converters
             {
                 // A failed parse leaves inverse false, so text such as "yes" gives the natural
                 // mapping.
-                var b = bool.TryParse((string)parameter, out inverse);                
+                bool.TryParse((string)parameter, out inverse);                
             }
 
             // The cast throws InvalidCastException for a bound value that is not a string, for

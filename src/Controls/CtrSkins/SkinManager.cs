@@ -178,8 +178,7 @@ namespace Ellaza.Framework.Common.Controls.CtrSkins
             {
                 return null;
             }
-            var storageHelper = StorageXmlHelper.LoadObject<string>(ISOLATED_STORAGE_DATA_KEY);
-            return storageHelper;
+            return StorageXmlHelper.LoadObject<string>(ISOLATED_STORAGE_DATA_KEY);
         }
 
         /// <summary>

@@ -22,8 +22,7 @@ namespace Ellaza.Framework.Common.Services.Caching
         {
             if( ( typeof( T ) == typeof( string ) ) && !String.IsNullOrEmpty( ResponseLocation ) )
             {
-                String s = StorageXmlHelper.LoadObject<String>( ResponseLocation );
-                return (T)(Object)s;
+                return (T)(Object)StorageXmlHelper.LoadObject<String>( ResponseLocation );
             }
 
             return null;
