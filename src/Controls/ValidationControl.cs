@@ -32,7 +32,7 @@ namespace Ellaza.Framework.Common.Controls
 
         public static readonly DependencyProperty TriggerPropertyNameProperty = DependencyProperty.Register("TriggerPropertyName", typeof(string), typeof(ValidationControl), new PropertyMetadata(null, OnTriggerPropertyNamePropertyChanged));
 
-        public static readonly DependencyProperty TriggerPropertyConverterProperty = DependencyProperty.Register("TriggerPropertyConverter", typeof(IValueConverter), typeof(ValidationControl), new PropertyMetadata(null, OnriggerPropertyConverterPropertyChanged));
+        public static readonly DependencyProperty TriggerPropertyConverterProperty = DependencyProperty.Register("TriggerPropertyConverter", typeof(IValueConverter), typeof(ValidationControl), new PropertyMetadata(null, OnTriggerPropertyConverterPropertyChanged));
 
         public static readonly DependencyProperty ValidationMessageStyleProperty = DependencyProperty.Register("ValidationMessageStyle", typeof(Style), typeof(ValidationControl), null);
 
@@ -173,12 +173,10 @@ namespace Ellaza.Framework.Common.Controls
 
         private static void OnValidationRulePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ValidationControl ctrl = d as ValidationControl;
         }
         
-        private static void OnriggerPropertyConverterPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnTriggerPropertyConverterPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ValidationControl ctrl = d as ValidationControl;
         }
 
         protected virtual void OnValidating(ValidationArgs e)
