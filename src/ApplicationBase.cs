@@ -113,7 +113,7 @@ namespace Ellaza.Framework.Common
 
         protected virtual void Launch(IActivatedEventArgs e)
         {
-            Frame currentWindow;
+            Frame rootFrame;
             if (IsLaunched == false)
             {
                 PersistedData.Restore();
@@ -121,13 +121,13 @@ namespace Ellaza.Framework.Common
                 {
                     Services.Caching.CacheHolderBase.Instance.Load();
                 }
-                currentWindow = new Frame();
+                rootFrame = new Frame();
                 // Dispatcher stays null until the first launch creates the root frame.
-                Dispatcher = currentWindow.Dispatcher;
+                Dispatcher = rootFrame.Dispatcher;
                 // The start page is navigated before the frame becomes window content and the
                 // window is activated.
-                NavigateToStartPage(currentWindow, e);
-                Window.Current.Content = currentWindow;
+                NavigateToStartPage(rootFrame, e);
+                Window.Current.Content = rootFrame;
                 Window.Current.Activate();
             }
             else

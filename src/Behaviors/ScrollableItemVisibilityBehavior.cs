@@ -228,7 +228,7 @@ namespace Ellaza.Framework.Common.Behaviors
 
             // Keeps the previous value so events fire only on a real transition, unless
             // forceRefresh is set.
-            var isItemVisibleframe = IsItemVisible;
+            var wasItemVisible = IsItemVisible;
 
             // Here we check if item is fully visible in ScrollViewer
             if (IsItemFullyVisible(AssociatedObject, m_ScrollViewer))
@@ -240,7 +240,7 @@ namespace Ellaza.Framework.Common.Behaviors
                 IsItemVisible = false;
             }
 
-            if (isItemVisibleframe != IsItemVisible || forceRefresh)
+            if (wasItemVisible != IsItemVisible || forceRefresh)
             {
                 // If item is not visible we should not raise any event
                 if (AssociatedObject.Visibility == Visibility.Visible)

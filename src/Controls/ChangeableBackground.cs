@@ -194,11 +194,11 @@ namespace Ellaza.Framework.Common.Controls
             // source assignment below target the new roles.
             m_FirstImageActive = !m_FirstImageActive;
             // The opacities are read before Stop, which may reset animated values.
-            double opacity = this.m_BackgroundImage1.Opacity;
+            double opacity1 = this.m_BackgroundImage1.Opacity;
             double opacity2 = this.m_BackgroundImage2.Opacity;
             this.m_StbFadeIn.Stop();
             this.m_StbFadeOut.Stop();
-            this.PrepareFadeOutTransition(opacity, opacity2);
+            this.PrepareFadeOutTransition(opacity1, opacity2);
             this.PrepareFadeInTransition();
             if (m_FirstImageActive)
             {

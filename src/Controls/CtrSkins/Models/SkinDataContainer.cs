@@ -107,11 +107,11 @@ namespace Ellaza.Framework.Common.Controls.CtrSkins.Models
             {
                 // LocalizationResourcesTypeName must resolve through Type.GetType to a
                 // LocalizedResourcesBase type; otherwise the lookup or the cast fails.
-                LocalizedResourcesBase local = (LocalizedResourcesBase)ReflectionHelper.GetDefaultInstance(System.Type.GetType(skinData.LocalizationResourcesTypeName));
+                LocalizedResourcesBase localizedResources = (LocalizedResourcesBase)ReflectionHelper.GetDefaultInstance(System.Type.GetType(skinData.LocalizationResourcesTypeName));
                 // Only schemas with a resource key get a DisplayName; the rest keep null.
                 foreach (SkinSchema schema in skinData.Schemas.Where(skinSchema => !string.IsNullOrEmpty(skinSchema.DisplayNameResourceKey)))
                 {
-                    schema.DisplayName = local.GetString(schema.DisplayNameResourceKey);
+                    schema.DisplayName = localizedResources.GetString(schema.DisplayNameResourceKey);
                 }
             }
             return skinData;
